@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Evlelia
+{
+	public class AssetBundleViewer : MonoBehaviour {
+		
+	}
+}
