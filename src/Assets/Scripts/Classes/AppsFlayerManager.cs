@@ -1,8 +1,6 @@
-using Task;
-
 namespace Evlelia
 {
-	public class AppsFlayerManager : Task.Task 
+	public class AppsFlayerManager : Task 
 	{
 		private readonly string APPS_FLYER_KEY		= "YOUR_APPSFLYER_DEV_KEY";
 		private readonly string APP_ID_IOS			= "YOUR_IOS_APP_ID";

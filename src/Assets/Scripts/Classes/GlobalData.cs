@@ -1,4 +1,4 @@
-using Task;
+using static Evlelia.Task;
 
 namespace Evlelia
 {
@@ -246,7 +246,7 @@ namespace Evlelia
             }
 
             PopupOkSprite.Show();
-            PopupYNSprite.PlayTweenAnimation("popup1_bg");
+            PopupOkSprite.PlayTweenAnimation("popup1_bg");
             PopupOkSprite.PlayTweenAnimation("popup1_window");
             PopupOkSprite.PlayTweenAnimation("popup1_text");
             PopupOkSprite.PlayTweenAnimation("popup1_button");

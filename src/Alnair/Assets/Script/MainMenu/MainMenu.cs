@@ -38,6 +38,14 @@ namespace Evlelia
 		public const int EXIT_CODE_MINIGAME = 2;
 		public const int EXIT_CODE_COLLECTION = 3;
 		public const int EXIT_CODE_TITLE = 4;
+
+		// ボーナスの種類(OKポップアップのアニメ番号)
+		private enum BONUS
+		{
+			FIRST	= GlobalData.POPUP_ANM_GET_BOOT_COIN,
+			RECOVER	= GlobalData.POPUP_ANM_GET_FREE_COIN,
+			LOGIN	= GlobalData.POPUP_ANM_BONUS_GET,
+		}
 	        
 		private const int ANM_GACHA_TO_MINIGAME	= 0;
 		private const int ANM_MINIGAME_TO_COLLECTION	= 1;

@@ -10,6 +10,8 @@ namespace Evlelia {
 	// ゲームエンジン
 	public class ShareTwitter : ShareBase {
 		public delegate void CallBackAddBonus();
+		// ボーナスの種類
+		public enum SHARE_BONUS { DEFAULT = GlobalData.SNS_TWITTER_TYPE_NORMAL }
 		// ---------------------------------------
 		// プライベート変数
 		private const int			ALERT_TYPE_TWITTER = 5;

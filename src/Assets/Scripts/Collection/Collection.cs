@@ -1,0 +1,9 @@
+namespace Evlelia
+{
+	/// <summary>
+	/// コレクション画面(メインメニューから遷移する)
+	/// </summary>
+	public class Collection : Task
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Evlelia
+{
+	/// <summary>
+	/// ミニゲーム画面(メインメニューから遷移する)
+	/// </summary>
+	public class MiniGame : Task
+	{
+	}
+}
