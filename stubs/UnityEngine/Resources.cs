@@ -156,16 +156,12 @@ namespace UnityEngine
 			return root;
 		}
 
-		// tag, layer, active, x, y; else a public field or property of the first component that has it
+		// tag, x; else a public field or property of the first component that has it
 		private static void _Apply(GameObject go, string key, string value, string where)
 		{
-			Vector3 position = go.transform.localPosition;
 			switch (key) {
 			case "tag": go.tag = value; return;
-			case "layer": go.layer = int.Parse(value, CultureInfo.InvariantCulture); return;
-			case "active": go.SetActive(bool.Parse(value)); return;
-			case "x": position.x = float.Parse(value, CultureInfo.InvariantCulture); go.transform.localPosition = position; return;
-			case "y": position.y = float.Parse(value, CultureInfo.InvariantCulture); go.transform.localPosition = position; return;
+			case "x": go.transform.localPosition = new Vector3(float.Parse(value, CultureInfo.InvariantCulture), 0f); return;
 			}
 			foreach (Component c in go.f_components) {
 				FieldInfo field = c.GetType().GetField(key, BindingFlags.Instance | BindingFlags.Public);
@@ -184,9 +180,6 @@ namespace UnityEngine
 
 		private static object _Convert(string value, Type type)
 		{
-			if (type.IsEnum) {
-				return Enum.Parse(type, value, true);
-			}
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Evlelia
 {
 	/// <summary>
-	/// 音を鳴らすオブジェクト: AudioSource をひとつ持ち、音量とフェードを管理する
+	/// 音を鳴らすオブジェクト: AudioSource をひとつ持ち、音量を管理する(フェード時間を使う呼び出しはまだない)
 	/// </summary>
 	public class SoundObject : MonoBehaviour
 	{
@@ -17,37 +17,14 @@ namespace Evlelia
 		// 指定された音量と全体の音量
 		private float f_volume = 1f;
 		private float f_masterVolume = 1f;
-		// フェード(0..1)と1秒あたりの変化(0 = フェードなし)
-		private float f_fade = 1f;
-		private float f_fadeSpeed = 0f;
 
 		private void Awake()
 		{
 			f_source = gameObject.AddComponent<AudioSource>();
 		}
 
-		private void Update()
-		{
-			if (f_fadeSpeed == 0f) {
-				return;
-			}
-
-			f_fade += f_fadeSpeed * Time.deltaTime;
-			if (f_fade >= 1f) {
-				// フェードイン終わり
-				f_fade = 1f;
-				f_fadeSpeed = 0f;
-			} else if (f_fade <= 0f) {
-				// フェードアウト終わり(OutStop)
-				f_fade = 0f;
-				f_fadeSpeed = 0f;
-				f_source.Stop();
-			}
-			_ApplyVolume();
-		}
-
 		/// <summary>
-		/// 再生する(fadeTime秒でフェードイン)
+		/// 再生する
 		/// </summary>
 		public void Play(AudioClip clip, float fadeTime, bool loop, int priority, float volume, float pitch, float pan, float masterVolume)
 		{
@@ -57,8 +34,6 @@ namespace Evlelia
 
 			f_volume = volume;
 			f_masterVolume = masterVolume;
-			f_fade = (fadeTime > 0f) ? 0f : 1f;
-			f_fadeSpeed = (fadeTime > 0f) ? 1f / fadeTime : 0f;
 
 			f_source.clip = clip;
 			f_source.loop = loop;
@@ -70,18 +45,13 @@ namespace Evlelia
 		}
 
 		/// <summary>
-		/// 止める(fadeTime秒でフェードアウトしてから)
+		/// 止める
 		/// </summary>
 		public void Stop(float fadeTime, FadeMode mode)
 		{
 			if (!f_source.isPlaying) {
 				return;
 			}
-			if (fadeTime > 0f) {
-				f_fadeSpeed = -1f / fadeTime;
-				return;
-			}
-			f_fadeSpeed = 0f;
 			f_source.Stop();
 		}
 
@@ -109,7 +79,7 @@ namespace Evlelia
 
 		private void _ApplyVolume()
 		{
-			f_source.volume = f_volume * f_masterVolume * f_fade;
+			f_source.volume = f_volume * f_masterVolume;
 		}
 	}
 }
