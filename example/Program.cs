@@ -22,12 +22,19 @@ namespace Evlelia.Example
 			while (!PlayerLoop.QuitRequested && null != (line = Console.ReadLine()))
 			{
 				string[] words = line.Trim().Split(' ', 2);
+				string argument = 1 < words.Length ? words[1] : "";
 				switch (words[0])
 				{
 				case "":
 					continue;
 				case "wait":
-					for (int i = int.Parse(words[1]); 0 < i && !PlayerLoop.QuitRequested; i--)
+					int frames;
+					if (!int.TryParse(argument, out frames))
+					{
+						Console.WriteLine("bad command: " + line);
+						continue;
+					}
+					for (int i = frames; 0 < i && !PlayerLoop.QuitRequested; i--)
 					{
 						PlayerLoop.Step();
 					}
@@ -43,10 +50,10 @@ namespace Evlelia.Example
 					PlayerLoop.Step();
 					break;
 				case "press":
-					Button button = _FindButton(words[1]);
+					Button button = _FindButton(argument);
 					if (null == button)
 					{
-						Console.WriteLine("no button to press: " + words[1]);
+						Console.WriteLine("no button to press: " + argument);
 						break;
 					}
 					button.onClick.Invoke();

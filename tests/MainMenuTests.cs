@@ -98,6 +98,12 @@ namespace Evlelia.Tests
 			game.WaitUntil(() => null != GlobalData.TaskMiniGame, "mini game");
 			Assert.Null(GlobalData.TaskMainMenu);
 			Assert.False(Sound.GetInstance().stream.IsPlaying(Main.BgmChannel));
+
+			// leaving the mini game: back to the menu on the mini game, its BGM again
+			GlobalData.TaskMiniGame.Exit();
+			game.WaitUntil(() => game.CanPress("button_minigame_large"), "menu after the mini game");
+			Assert.Null(GlobalData.TaskMiniGame);
+			Assert.True(Sound.GetInstance().stream.IsPlaying(Main.BgmChannel));
 		}
 
 		[Fact]

@@ -146,6 +146,14 @@ namespace Evlelia
 					break;
 				}
 			}
+			else if (child == GlobalData.TaskGacha || child == GlobalData.TaskMiniGame || child == GlobalData.TaskCollection)
+			{
+				// ガチャ・ミニゲーム・コレクションからはメインメニューへ戻る
+				GlobalData.TaskGacha = null;
+				GlobalData.TaskMiniGame = null;
+				GlobalData.TaskCollection = null;
+				GlobalData.TaskMainMenu = AddTask(typeof(MainMenu)) as MainMenu;
+			}
 		}
 
 		// 隠した状態のスプライトを作る

@@ -196,6 +196,8 @@ namespace Evlelia {
 				} else if (f_buttonSprite.IsButtonDecided("button_banner")) {
 					DisableBackKey(GetBackKeyGroup());
 					Application.OpenURL("https://store.example/developer");
+					// ストアから戻ったらアイドルをやり直す(戻るキーを有効に)
+					SetPhase(PHASE_IDLE);
 				} else if(input.touchPanel.GetTouchStatus(0) == TouchPanel.TouchStatus.Ended) {
 					sound.effect.PlayOneShot("Sounds/se_decision", 0, 1.0f, 1.0f, 0.0f);
 

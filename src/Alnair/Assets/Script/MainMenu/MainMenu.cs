@@ -227,6 +227,7 @@ namespace Evlelia
 		public override void OnDestroy()
 		{
 			GlobalData.TaskAdMobManager.ClearCallBack(AdMobManager.AdType.RewardBasedVideo);
+			GlobalData.TaskAdMobManager.ClearCallBack(AdMobManager.AdType.Interstitial);
 		}
 
 		/**
@@ -398,11 +399,9 @@ namespace Evlelia
 				SetPhase(PHASE_LOGIN_BONUS);
 				DebugPrint("Check Bonus : Login Bonus");
 			}
-			else if(ReviewBonusCoin.Check())
+			else if(ReviewBonusCoin.Check() && !GlobalData.DisplayReview) // 1度起動したらこない
 			{
 				//レビュー投稿ボーナス判定
-				if (GlobalData.DisplayReview) return; // 1度起動したらこない
-
 				f_menuSprite.SetButtonStatus(MenuSprite.ButtonStatus.Invalided);
 				SetPhase(PHASE_REVIEW_BONUS);
 				DebugPrint("Check Bonus : Review Bonus");
@@ -1297,7 +1296,7 @@ GameData.GetInstance().Save();
 			
 			int page = clipOffset / pageWidth;
 			
-			page = Mathf.Clamp ( page, 0, f_pageList.Count );
+			page = Mathf.Clamp ( page, 0, f_pageList.Count - 1 );
 			
 			return page;
 		}
