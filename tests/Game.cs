@@ -42,7 +42,7 @@ namespace Evlelia.Tests
 		public Game(bool start = true)
 		{
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
-			foreach (string setting in new[] { "ANDROID_INSTALLED_APPS", "ANDROID_PERMISSION", "SNS_POST" })
+			foreach (string setting in new[] { "ANDROID_INSTALLED_APPS", "ANDROID_PERMISSION", "SNS_POST", "ADMOB_LOAD" })
 			{
 				Environment.SetEnvironmentVariable(setting, null);
 			}

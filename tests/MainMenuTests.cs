@@ -195,5 +195,19 @@ namespace Evlelia.Tests
 				Assert.InRange(game.Save.CoinNum - coins, SystemData.InterstitialMinPt, SystemData.InterstitialMaxPt);
 			}
 		}
+
+		[Fact]
+		public void InterstitialThatFailedToLoadIsRequestedAnew()
+		{
+			using Game game = new Game(false);
+			Environment.SetEnvironmentVariable("ADMOB_LOAD", "fail");
+			game.Start();
+			game.Wait(1);
+			Assert.False(GlobalData.TaskAdMobManager.IsLoadedInersititial());
+
+			Environment.SetEnvironmentVariable("ADMOB_LOAD", null);
+			GlobalData.TaskAdMobManager.RequestInterstitial();
+			Assert.True(GlobalData.TaskAdMobManager.IsLoadedInersititial());
+		}
 	}
 }

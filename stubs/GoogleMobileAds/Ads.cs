@@ -1,4 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (ad service): plain replacement; ads load and show at once and print a line.
+// A load fails (no network) while the setting ADMOB_LOAD is "fail".
 using System;
 
 namespace GoogleMobileAds.Api
@@ -35,9 +36,7 @@ namespace GoogleMobileAds.Api
 		protected bool f_loaded;
 
 		public event EventHandler OnAdLoaded;
-#pragma warning disable CS0067 // never raised: every load succeeds
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-#pragma warning restore CS0067
 		public event EventHandler OnAdOpening;
 		public event EventHandler OnAdClosed;
 
@@ -46,9 +45,14 @@ namespace GoogleMobileAds.Api
 		/// <summary>Prints one line about this ad.</summary>
 		protected void Print(string what) { Console.WriteLine("[AdMob] " + f_kind + " " + what); }
 
-		/// <summary>The load succeeds at once.</summary>
+		/// <summary>The load succeeds at once, or fails at once while ADMOB_LOAD is "fail".</summary>
 		protected void Load()
 		{
+			if ("fail" == Environment.GetEnvironmentVariable("ADMOB_LOAD")) {
+				Print("failed to load");
+				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+				return;
+			}
 			f_loaded = true;
 			Print("loaded");
 			OnAdLoaded?.Invoke(this, EventArgs.Empty);

@@ -282,7 +282,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Downloads: file:// URLs are read from disk at once</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public WWW(string url)
 		{
@@ -301,5 +301,11 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
+
+		/// <summary>Lets the downloaded bytes go</summary>
+		public void Dispose()
+		{
+			bytes = null;
+		}
 	}
 }

@@ -30,6 +30,8 @@ public class WebView : Task
     public void Destroy()
     {
         plugin.CallStatic("Destroy");
+        plugin.Dispose();
+        plugin = null;
         Object.Destroy(sInstance);
         sInstance = null;
     }

@@ -217,6 +217,9 @@ namespace Evlelia
 			};
 
 			f_interstitial.OnAdFailedToLoad += (object sender, GoogleMobileAds.Api.AdFailedToLoadEventArgs args) => {
+				// 次のRequestInterstitialで作り直せるように破棄する
+				destroyInterstitial();
+
 				if (null != f_adCallBack[adIdx].OnFailedToLoad) {
 					f_adCallBack[adIdx].OnFailedToLoad(args.Message);
 				}

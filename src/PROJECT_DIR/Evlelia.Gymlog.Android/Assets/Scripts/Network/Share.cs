@@ -165,6 +165,7 @@ namespace Evlelia {
 					// 次のファイル転送が行なえるように画像を永続的保存領域に置いておく
 					File.WriteAllBytes(Application.persistentDataPath + "/image.png", f_www.bytes);
 				}
+				f_www.Dispose();
 				
 				SetPhase(PHASE_POST, false);
 			}
