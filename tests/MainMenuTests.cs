@@ -81,10 +81,12 @@ namespace Evlelia.Tests
 			using Game game = new Game();
 			game.ToMenu();
 			Assert.Equal(1, GlobalData.SelectMainMenu);
+			Animator menu = GameObject.Find("mainmenu(Clone)").GetComponent<Animator>();
 			foreach (int next in new[] { 2, 3, 1 })
 			{
 				game.Press("button_send_right");
 				Assert.Equal(next, GlobalData.SelectMainMenu);
+				Assert.True(menu.GetCurrentAnimatorStateInfo(0).IsName("mainmenu"));
 			}
 			game.Press("button_send_left");
 			Assert.Equal(3, GlobalData.SelectMainMenu);

@@ -184,14 +184,27 @@ namespace Evlelia.Tests
 				for (int digit = 5; 1 <= digit; digit--)
 				{
 					GameObject image = sprite.GetGameObject(digit.ToString(), "number_00_1");
-					shown += image.activeSelf ? image.GetComponent<Image>().sprite.name : "-";
+					shown += image.activeSelf ? System.IO.Path.GetFileName(image.GetComponent<Image>().sprite.name) : "-";
 				}
 				return shown;
 			}
 			sprite.SetNumberValue(305, MenuSprite.AlignmentType.Right, false, "number_00_1");
 			Assert.Equal("--305", Digits());
+			Assert.Equal("Texture/Sprites/5", sprite.GetGameObject("1", "number_00_1").GetComponent<Image>().sprite.name);
 			sprite.SetNumberValue(42, MenuSprite.AlignmentType.Right, true, "number_00_1");
 			Assert.Equal("00042", Digits());
+		}
+
+		[Fact]
+		public void SetDataDuringAFadeEndsTheOldViewsFade()
+		{
+			using Game game = new Game(false);
+			MenuSprite sprite = new GameObject("owner").AddComponent<ProbeTask>().graphic.AddMenuSprite();
+			sprite.SetData("MenuPrefabs/CI/ci_logo");
+			sprite.MoveAlpha(0f, 10, Mathf.InterpolationMode.Linear, Mathf.InterpolationLoopType.None);
+			game.Wait(2);
+			sprite.SetData("MenuPrefabs/Title/title_logo");
+			Assert.False(sprite.IsAlphaMoving());
 		}
 	}
 }

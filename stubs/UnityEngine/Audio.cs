@@ -62,10 +62,15 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		internal AnimatorStateInfo(float normalizedTime) { this.normalizedTime = normalizedTime; }
+		private readonly string f_stateName;
+
+		internal AnimatorStateInfo(string stateName, float normalizedTime) { f_stateName = stateName; this.normalizedTime = normalizedTime; }
 
 		/// <summary>0 right after Play, 1 once a frame has passed</summary>
 		public float normalizedTime { get; }
+
+		/// <summary>Whether the state last played has that name</summary>
+		public bool IsName(string name) { return f_stateName == name; }
 	}
 
 	/// <summary>Parameters, and a played state that ends after one frame</summary>
@@ -75,6 +80,7 @@ namespace UnityEngine
 		private readonly Dictionary<string, bool> f_bools = new Dictionary<string, bool>();
 		private int f_playFrame = -1;
 		private float f_playTime;
+		private string f_stateName;
 
 		public void SetInteger(string name, int value) { f_integers[name] = value; }
 		public void SetBool(string name, bool value) { f_bools[name] = value; }
@@ -95,11 +101,12 @@ namespace UnityEngine
 		{
 			f_playFrame = Time.frameCount;
 			f_playTime = normalizedTime;
+			f_stateName = stateName;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
-			return new AnimatorStateInfo(Time.frameCount > f_playFrame ? 1f : f_playTime);
+			return new AnimatorStateInfo(f_stateName, Time.frameCount > f_playFrame ? 1f : f_playTime);
 		}
 	}
 

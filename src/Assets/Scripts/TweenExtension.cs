@@ -315,7 +315,7 @@ namespace Evlelia
 					foreach (var cp in cps)
 					{
 						string tweenMethod = cp.type + cp.method;
-						if (!string.IsNullOrEmpty(tweenMethod))
+						if (!string.IsNullOrEmpty(tweenMethod) && tweenMethod.Length >= type.Length)
 						{
 							tweenMethod = tweenMethod.Substring(0, type.Length);
 							if (tweenMethod.ToLower() == type.ToLower())

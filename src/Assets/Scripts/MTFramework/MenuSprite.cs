@@ -36,6 +36,8 @@ namespace Evlelia
 
 		// 名前ごとのスプライト画像(数字など)
 		private static Dictionary<string, Sprite> f_spriteDict = new Dictionary<string, Sprite>();
+		// スプライト画像の置き場所(Resources)
+		private const string SPRITE_FOLDER = "Texture/Sprites/";
 
 		// 表示しているビュー
 		private GameObject f_view;
@@ -83,6 +85,8 @@ namespace Evlelia
 				Destroy(f_view);
 				f_buttonList.Clear();
 				f_digitPositionDict.Clear();
+				// 消えるビューのアルファ移動は止める
+				f_isAlphaMoving = false;
 			}
 
 			f_viewPath = path;
@@ -339,6 +343,11 @@ namespace Evlelia
 		public void SetButtonStatus(ButtonStatus status, string name = null, string parentName = null)
 		{
 			foreach (ButtonInfo info in _GetButtons(name, parentName)) {
+				// その状態になったときの音
+				string path = info.sounds[(int)status];
+				if (info.status != status && path != null) {
+					Sound.GetInstance().effect.PlayOneShot(path);
+				}
 				info.status = status;
 				_ApplyButton(info);
 			}
@@ -476,8 +485,12 @@ namespace Evlelia
 		{
 			Sprite sprite;
 			if (!f_spriteDict.TryGetValue(spriteName, out sprite)) {
-				sprite = new Sprite();
-				sprite.name = spriteName;
+				// 未読み込みならResourcesから読む
+				sprite = Resources.Load<Sprite>(SPRITE_FOLDER + spriteName);
+				if (sprite == null) {
+					Debug.LogError("[MenuSprite] Sprite not found: " + spriteName);
+					return null;
+				}
 				f_spriteDict[spriteName] = sprite;
 			}
 			return sprite;
@@ -516,11 +529,11 @@ namespace Evlelia
 		}
 
 		/// <summary>
-		/// アニメーションを最初から(オブジェクトと同じ名前のステート)
+		/// アニメーションを最初から(オブジェクトと同じ名前のステート。Instantiateで付いた"(Clone)"は除く)
 		/// </summary>
 		private static void _Replay(Animator animator)
 		{
-			animator.Play(animator.gameObject.name, -1, 0f);
+			animator.Play(animator.gameObject.name.Replace("(Clone)", ""), -1, 0f);
 		}
 
 		/// <summary>

@@ -45,6 +45,7 @@ namespace Evlelia
 			Texture2D texture = new Texture2D(Screen.width, Screen.height);
 			f_filePath = Path.Combine(Application.persistentDataPath, name + ".png");
 			File.WriteAllBytes(f_filePath, texture.EncodeToPNG());
+			Destroy(texture);
 		}
 
 		public string GetFilePath()
