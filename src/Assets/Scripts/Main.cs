@@ -83,7 +83,7 @@ namespace Evlelia
 			GlobalData.TaskTransition = AddTask(typeof(Transition)) as Transition;
 			GlobalData.TaskAdMobManager = AddTask(typeof(AdMobManager)) as AdMobManager;
 			GlobalData.TaskNendManager = AddTask(typeof(NendManager)) as NendManager;
-			GlobalData.TaskAppsFlyerManager = AddTask(typeof(AppsFlayerManager)) as AppsFlayerManager;
+			GlobalData.TaskAppsFlyerManager = AddTask(typeof(AppsFlyerManager)) as AppsFlyerManager;
 
 			// インタースティシャルはInterstitialDisplay回に1回
 			GlobalData.TaskAdMobManager.RequestInterstitial();

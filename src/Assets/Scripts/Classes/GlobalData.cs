@@ -60,7 +60,7 @@ namespace Evlelia
          *  Task    Gacha
          *  Task    MiniGame
          *  Task    Collection
-         *  Task    AppsFlayerManager
+         *  Task    AppsFlyerManager
          */
         public static Transition        TaskTransition           =   null;
         public static AdMobManager      TaskAdMobManager         =   null;
@@ -71,7 +71,7 @@ namespace Evlelia
         public static Gacha             TaskGacha                =   null;
         public static MiniGame          TaskMiniGame             =   null;
         public static Collection        TaskCollection           =   null;
-        public static AppsFlayerManager TaskAppsFlyerManager     =   null;
+        public static AppsFlyerManager  TaskAppsFlyerManager     =   null;
         public static ShareTwitter      ShareTwitter             =   null;
         public static ShareFacebook     ShareFacebook            =   null;
         public static ShareLine         ShareLine                =   null;

@@ -1,6 +1,6 @@
 namespace Evlelia
 {
-	public class AppsFlayerManager : Task 
+	public class AppsFlyerManager : Task 
 	{
 		private readonly string APPS_FLYER_KEY		= "YOUR_APPSFLYER_DEV_KEY";
 		private readonly string APP_ID_IOS			= "YOUR_IOS_APP_ID";
@@ -16,7 +16,7 @@ namespace Evlelia
 		 */
 		public override void OnAwake()
 		{
-			SetName("AppsFlayerManager");
+			SetName("AppsFlyerManager");
 		}
 
 		//*---------------------------------------
