@@ -10,19 +10,19 @@ namespace Evlelia
 	public class NendManager : Task
 	{
 		// オブジェクト名
-		private const string NAND_NATIVE_AD_NAME = "NendNativeAd";
+		private const string NEND_NATIVE_AD_NAME = "NendNativeAd";
 		//GameObject名
-		private const string NAND_TEXT_PR = "PR";
+		private const string NEND_TEXT_PR = "PR";
 		//GameObject名
-		private const string NAND_TEXT_SHORT = "Short";
-		private const string NAND_NATIVE_VIEW_NAME = "NendAdNativeView";
+		private const string NEND_TEXT_SHORT = "Short";
+		private const string NEND_NATIVE_VIEW_NAME = "NendAdNativeView";
 
 		private const float TEXT_MOVE_SPEED = 30.0f;
 
 		// テキストのスペース
 		private const float TEXT_PR_SHORT_SPACE = 4;
 
-		// NendAdNative ads ダウンロードを行うNAND アドコンポーネント
+		// NendAdNative ads ダウンロードを行うNend アドコンポーネント
 		private GameObject f_nendObject = null;
 		// PR TextView
 		private GameObject f_nendText_PR = null;
@@ -50,7 +50,7 @@ namespace Evlelia
 			}
 
 			// NendAdNative prefabのシーン上オブジェクト取得
-			f_nendObject = GameObject.Find(NAND_NATIVE_AD_NAME);
+			f_nendObject = GameObject.Find(NEND_NATIVE_AD_NAME);
 			if(null == f_nendObject){
 				this.DebugError("GameObject NendNativeAd is none.");
 				return;
@@ -58,7 +58,7 @@ namespace Evlelia
 
 
 			// TextView PR取得
-			f_nendText_PR = Object.FindChildObject(NAND_TEXT_PR, f_nendObject);
+			f_nendText_PR = Object.FindChildObject(NEND_TEXT_PR, f_nendObject);
 			if (null == f_nendText_PR) {
 				this.DebugError("GameObject PR is none.");
 				return;
@@ -66,14 +66,14 @@ namespace Evlelia
 			f_initTextPos = f_nendText_PR.transform.localPosition;
 
 			// TextView Short取得
-			f_nendText_Short = Object.FindChildObject(NAND_TEXT_SHORT, f_nendObject);
+			f_nendText_Short = Object.FindChildObject(NEND_TEXT_SHORT, f_nendObject);
 			if(null == f_nendText_Short){
 				this.DebugError("GameObject Short is none.");
 				return;
 			}
 
 			// NendAdNativeView取得
-			GameObject av = GameObject.Find(NAND_NATIVE_VIEW_NAME);
+			GameObject av = GameObject.Find(NEND_NATIVE_VIEW_NAME);
 			if(null == av){
 				this.DebugError("GameObject NendAdNativeView is none.");
 				return;
