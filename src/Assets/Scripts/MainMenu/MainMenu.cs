@@ -1315,10 +1315,10 @@ GameData.GetInstance().Save();
 			GameObject target = f_pageList[page];
 			
 			// ページ送り用オブジェクトを検索
-			GameObject nextPageButton = GameObject.Find("scroll view");
+			GameObject scrollView = GameObject.Find("scroll view");
 			
 			// Targetのページを中央に移動
-			nextPageButton.GetComponent<UICenterOnChild>().CenterOn ( target.transform );
+			scrollView.GetComponent<UICenterOnChild>().CenterOn ( target.transform );
 		}
 
 		void _IntersititialClosed()
