@@ -124,7 +124,7 @@ namespace Evlelia
 		public override void OnStart()
 		{
 	                UnloadUnusedAssets();
-			GlobalData.TaskTransition.FadeIn(PHASE_PLAY_MOVIE, Color.white);
+			GlobalData.TaskTransition.FadeIn(15, Color.white);
 			GlobalData.TaskAdMobManager.SetCallBackClosed(AdMobManager.AdType.Interstitial, hasIntersititialClosed);
 			GlobalData.TaskAdMobManager.SetCallBackFailedToLoad(AdMobManager.AdType.Interstitial, hasIntersititialFailedToLoad);
 			GlobalData.TaskAdMobManager.SetCallBackLoaded(AdMobManager.AdType.RewardBasedVideo, hasRewardBasedVideoLoaded);
@@ -588,7 +588,7 @@ GameData.GetInstance().Save();
 				{
 					_DisableButtonAll();
 					SetPhase(PHASE_GOTO_GACHA);
-					GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+					GlobalData.TaskTransition.FadeOut(15, Color.white);
 				}
 			}
 		}
@@ -636,7 +636,7 @@ GameData.GetInstance().Save();
 				{
 					_DisableButtonAll();
 					SetPhase(PHASE_GOTO_MINIGAME);
-					GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+					GlobalData.TaskTransition.FadeOut(15, Color.white);
 				}
 			}
 		}
@@ -684,7 +684,7 @@ GameData.GetInstance().Save();
 				{
 					_DisableButtonAll();
 					SetPhase(PHASE_GOTO_COLLECTION);
-					GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+					GlobalData.TaskTransition.FadeOut(15, Color.white);
 				}
 			}
 		}
@@ -1051,7 +1051,7 @@ GameData.GetInstance().Save();
 		{
 			if(GetPhaseTime() == 0)
 			{
-				GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+				GlobalData.TaskTransition.FadeOut(15, Color.white);
 			}
 			else if (!GlobalData.TaskTransition.IsPlaying()){
 				GlobalData.TaskNendManager.Hide();
@@ -1120,19 +1120,19 @@ GameData.GetInstance().Save();
 			{
 				_DisableButtonAll();
 				SetPhase(PHASE_GOTO_GACHA);
-				GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+				GlobalData.TaskTransition.FadeOut(15, Color.white);
 			}
 			else if(f_menuSprite.IsButtonDecided("button_minigame"))
 			{
 				_DisableButtonAll();
 				SetPhase(PHASE_GOTO_MINIGAME);
-				GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+				GlobalData.TaskTransition.FadeOut(15, Color.white);
 			}
 			else if(f_menuSprite.IsButtonDecided("button_collection"))
 			{
 				_DisableButtonAll();
 				SetPhase(PHASE_GOTO_COLLECTION);
-				GlobalData.TaskTransition.FadeOut(PHASE_PLAY_MOVIE, Color.white);
+				GlobalData.TaskTransition.FadeOut(15, Color.white);
 			}
     }
 
