@@ -76,7 +76,7 @@ namespace Evlelia
         public static ShareFacebook     ShareFacebook            =   null;
         public static ShareLine         ShareLine                =   null;
 
-        public static int ShareTwitterType                       =   0;
+        public static int ShareTwitterType                       =   SNS_TWITTER_TYPE_NORMAL;
 
         public static MenuSprite CoinSprite                      =   null;
         public static MenuSprite PopupYNSprite                   =   null;

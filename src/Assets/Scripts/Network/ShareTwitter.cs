@@ -57,7 +57,7 @@ namespace Evlelia {
 				imgPath = null;
 			}
 			
-			if(GlobalData.ShareTwitterType == 0) {
+			if(GlobalData.ShareTwitterType == GlobalData.SNS_TWITTER_TYPE_NORMAL) {
 				SocialConnector.PostMessage(SocialConnector.ServiceType.TWITTER, "#昭和あるあるアプリ", "https://link.example/share", imgPath);
 			}
 			else {

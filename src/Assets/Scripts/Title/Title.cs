@@ -174,7 +174,7 @@ namespace Evlelia {
 					
 					GlobalData.ShareTwitter = null;
 					GlobalData.ShareTwitter = AddTask(typeof(ShareTwitter)) as ShareTwitter;
-					GlobalData.ShareTwitterType = 0;
+					GlobalData.ShareTwitterType = GlobalData.SNS_TWITTER_TYPE_NORMAL;
 					GlobalData.ShareTwitter.SetCallBackExit(()=>{ SetPhase(PHASE_IDLE); });
 					DisableBackKey(GetBackKeyGroup());
 					
