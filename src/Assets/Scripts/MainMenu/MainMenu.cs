@@ -332,13 +332,13 @@ namespace Evlelia
 						break;
 					case 2:
 						if(!sound.stream.IsPlaying(Main.BgmChannel)){
-							Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, 0.5f, 1f);
+							Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, GlobalData.BGM_MASTER_VOLUME, 1f);
 						}
 						f_menuSprite.SetAnimationConditionsOfInteger("State", ANM_GOTO_MINIGAME);
 						break;
 					case 3:
 						if(!sound.stream.IsPlaying(Main.BgmChannel)){
-							Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, 0.5f, 1f);
+							Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, GlobalData.BGM_MASTER_VOLUME, 1f);
 						}
 						f_menuSprite.SetAnimationConditionsOfInteger("State", ANM_GOTO_COLLECTION);
 						break;
@@ -979,7 +979,7 @@ GameData.GetInstance().Save();
 			GlobalData.TaskNendManager.Show();
 			GameData.GetInstance().MovieWatchedDate = Date.GetTime();
 			f_menuSprite.SetButtonStatus(MenuSprite.ButtonStatus.Normal);
-			Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, 0.5f, 1f);
+			Main.BgmChannel = sound.stream.Play("Sounds/bgm_common", 0f, true, 0, GlobalData.BGM_MASTER_VOLUME, 1f);
 
 			f_isActiveRewardVideo = false;
 			f_isGetReward = false;

@@ -131,7 +131,7 @@ namespace Evlelia {
 					f_quitPopupSprite.Hide();
 
 					if(false == sound.stream.IsPlaying(Main.BgmChannel)) {
-						Main.BgmChannel = sound.stream.Play(TitleSoundDataNames[0], 0.0f, true, 0, 0.5f, 1.0f, 0.0f, Sound.Stream.Channel.Error);
+						Main.BgmChannel = sound.stream.Play(TitleSoundDataNames[0], 0.0f, true, 0, GlobalData.BGM_MASTER_VOLUME, 1.0f, 0.0f, Sound.Stream.Channel.Error);
 					}
 					
 					EnableBackKey(GetBackKeyGroup());
