@@ -271,13 +271,10 @@ namespace Evlelia
 
         public static bool IsThisLastCard()
         {
-            bool ret = false;
             GameData gameData               =   GameData.GetInstance();
 
             int currentBox = gameData.CardBoxCurrentIndex;
-            ret = (currentBox == gameData.CardBoxArray.Length) ? true : false;
-
-            return ret;
+            return currentBox == gameData.CardBoxArray.Length;
         }
 
         public static void AddNotification(int hour, int minutes, int second, bool completeCheck=true)
